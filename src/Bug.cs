@@ -7,6 +7,68 @@ using UnityEngine;
 using YamlDotNet.RepresentationModel;
 using YamlDotNet.RepresentationModel.Serialization;
 
+[Serializable]
+public class SerializedBugParent
+{
+    private SerializedBug bug;
+
+    public SerializedBug Bug
+    {
+	get { return bug; }
+	set { bug = value; }
+    }
+}
+
+/// <summary>
+/// The YAML form of a Bug, under the keys FromYaml reads: the state as its int, the time as
+/// dd/MM/yyyy HH:mm:ss in the invariant culture.
+/// </summary>
+[Serializable]
+public class SerializedBug
+{
+    public int id { get; set; }
+    public int state { get; set; }
+    public string time { get; set; }
+    public string address { get; set; }
+    public string email { get; set; }
+    public string imagePath { get; set; }
+    public string priority { get; set; }
+    public string scene { get; set; }
+    public string build_name { get; set; }
+    public string description { get; set; }
+    public string comment { get; set; }
+    public string settings { get; set; }
+    public string saved_game { get; set; }
+    public string[] attachments { get; set; }
+    public string accept_responsible { get; set; }
+    public string fix_responsible { get; set; }
+    public string fix_source { get; set; }
+    public string resolution_responsible { get; set; }
+    public string contact_responsible { get; set; }
+
+    public SerializedBug(Bug b) {
+	id = b.id;
+	state = (int)b.state;
+	time = b.time.ToString("dd/MM/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+	address = b.address;
+	email = b.email;
+	imagePath = b.imagePath;
+	priority = b.priority;
+	scene = b.scene;
+	build_name = b.build_name;
+	description = b.description;
+	comment = b.comment;
+	settings = b.settings;
+	saved_game = b.saved_game;
+	attachments = b.attachments.ToArray();
+	accept_responsible = b.accept_responsible;
+	fix_responsible = b.fix_responsible;
+	fix_source = b.fix_source;
+	resolution_responsible = b.resolution_responsible;
+	contact_responsible = b.contact_responsible;
+    }
+}
+
 // A Bug class that contains the information about the bug
 [Serializable]
 public class Bug

@@ -84,6 +84,7 @@ using System.Text.RegularExpressions;
       new BugGUITab {
         name = "Assigned",
         show_acceptor = true,
+        show_fixer = true,
         show_fixer_fiter = true,
         show_resolver = true,
         buttons = new BugGUIButton[] {

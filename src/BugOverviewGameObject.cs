@@ -6,7 +6,7 @@ using UnityEngine;
 /// mode.
 /// </summary>
 [System.Serializable]
-public class BugOverviewGameObject : MonoBehaviour, IBugOverview
+public class BugOverviewGameObject : MonoBehaviour, IBugOverview, IBugAssign
 {
 
 	/// <summary>
@@ -51,6 +51,7 @@ public class BugOverviewGameObject : MonoBehaviour, IBugOverview
 			if (_assigner == null) {
 				_assigner = new BugAssignGUI ();
 				_assigner.SetParentOverview (this);
+				_assigner.window = this;
 			}
 			return _assigner;
 		}
@@ -166,6 +167,14 @@ public class BugOverviewGameObject : MonoBehaviour, IBugOverview
 		mode = BugGameObjectMode.Assigner;
 		assigner.SetActionVerb (Enum.GetName (typeof(BugAssignAction), a));
 		assigner.SetBug (b, a);
+	}
+
+	/// <summary>
+	/// The assigner closes back to the overview.
+	/// </summary>
+	public void CloseWindow ()
+	{
+		ShowOverview ();
 	}
 
 	public void ShowDetails (Bug b)

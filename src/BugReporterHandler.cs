@@ -53,3 +53,24 @@ public interface IBugAssign
 {
 	void CloseWindow();
 }
+
+public interface IBugOverview
+{
+	bool InEditor();
+	void Refresh();
+	void RemoveFromList(Bug b);
+	void UpdateBugComment(int id, string comment);
+	void UpdatePriority(int id, string p);
+	void UpdateContactResponsible(int id, string r);
+	void UpdateBugFixer(int id, string f);
+	void ShowOverview();
+	void ShowScreenshot(Bug b);
+	void ShowAssigner(Bug b, BugAssignAction a);
+	void ShowDetails(Bug b);
+	void ShowAttachments(Bug b);
+}
+
+public interface IBugScreenshot
+{
+	void SetWindowDimension(int width, int height);
+}

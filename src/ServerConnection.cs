@@ -6,7 +6,7 @@ using System;
 static public class ServerConnection
 {
 	[NonSerialized]
-	static string domain = "bugserver.example";
+	static string domain = Environment.GetEnvironmentVariable("BUG_SERVER") ?? "bugserver.example";
 
 	[NonSerialized]
 	static int server_port = 15174;

@@ -6,9 +6,6 @@ using Boo.Lang;
 using Boo.Lang.Runtime;
 using Boo.Lang.Compiler;
 using Boo.Lang.Compiler.Ast;
-using Boo.Lang.Compiler.TypeSystem;
-using Boo.Lang.Compiler.Steps;
-using Boo.Lang.Compiler.Pipelines;
 
 
 
