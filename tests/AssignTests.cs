@@ -47,12 +47,13 @@ public class AssignTests : GameTest
 
         Bug bug = Stored(1);
         Assert.Equal((state, "done"), (bug.state, bug.comment));
-        Assert.Equal(verb.Contains("Fix") && verb != "Fix" || verb == "Fix", bug.fix_source.StartsWith(Environment.MachineName));
+        Assert.Equal(verb.Contains("Fix"), bug.fix_source.StartsWith(Environment.MachineName));
         Assert.Equal(reassign ? new[] { 1, 2 } : new[] { 2 }, Rows());
         if (reassign)
+        {
             Assert.Equal(new[] { "Tester", "Programmer" }, new[] { bug.fix_responsible, Stored(2).fix_responsible });
-        if (reassign)
             Assert.Contains("label: Tester", Screen);
+        }
     }
 
     [Fact]

@@ -65,8 +65,11 @@ public abstract class GameTest : IDisposable
     /// <summary>The ids of the overview's rows, in order.</summary>
     protected static List<int> Rows()
     {
-        int id = 0;
-        return Screen.Where(line => line.StartsWith("label: ") && int.TryParse(line.Substring(7), out id)).Select(line => int.Parse(line.Substring(7))).ToList();
+        List<int> rows = new List<int>();
+        foreach (string line in Screen)
+            if (line.StartsWith("label: ") && int.TryParse(line.Substring(7), out int id))
+                rows.Add(id);
+        return rows;
     }
 
     /// <summary>Reports a bug and waits until the server has stored it.</summary>

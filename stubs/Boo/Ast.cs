@@ -138,7 +138,7 @@ namespace Boo.Lang.Compiler.Ast
 
         public IntegerLiteralExpression(LexicalInfo info) { LexicalInfo = info; }
 
-        public override string ToString() { return Value + (IsLong ? "L" : string.Empty); }
+        public override string ToString() { return Value.ToString(); }
     }
 
     public class StringLiteralExpression : Expression
@@ -196,7 +196,7 @@ namespace Boo.Lang.Compiler.Ast
 
         public SimpleTypeReference(LexicalInfo info) { LexicalInfo = info; }
 
-        public override string ToString() { return Name + (IsPointer ? "*" : string.Empty); }
+        public override string ToString() { return Name; }
     }
 
     public class GenericTypeReference : SimpleTypeReference
@@ -215,7 +215,7 @@ namespace Boo.Lang.Compiler.Ast
 
         public Declaration(LexicalInfo info) { LexicalInfo = info; }
 
-        public override string ToString() { return Type == null ? Name : Name + " as " + Type; }
+        public override string ToString() { return Name + " as " + Type; }
     }
 
     public class ParameterDeclaration : Declaration
@@ -298,7 +298,7 @@ namespace Boo.Lang.Compiler.Ast
 
         public ReturnStatement(LexicalInfo info) { LexicalInfo = info; }
 
-        public override string ToString() { return Expression == null ? "return" : "return " + Expression; }
+        public override string ToString() { return "return " + Expression; }
     }
 
     // Type members
@@ -335,8 +335,7 @@ namespace Boo.Lang.Compiler.Ast
 
         public override string ToString()
         {
-            return ModifierText() + (IsVolatile ? "volatile " : string.Empty) + Name
-                + (Initializer == null ? string.Empty : " = " + Initializer);
+            return ModifierText() + Name + " = " + Initializer;
         }
     }
 
@@ -350,8 +349,7 @@ namespace Boo.Lang.Compiler.Ast
 
         public override string ToString()
         {
-            return ModifierText() + "def " + Name + "(" + Join(Parameters) + ")"
-                + (ReturnType == null ? string.Empty : " as " + ReturnType) + ":\n" + Indent(Body);
+            return ModifierText() + "def " + Name + "(" + Join(Parameters) + ") as " + ReturnType + ":\n" + Indent(Body);
         }
     }
 }

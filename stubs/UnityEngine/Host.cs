@@ -58,8 +58,7 @@ namespace UnityEngine
                     layoutY = 0;
                     GUI.enabled = true;
                     GUI.color = Color.white;
-                    if (b)
-                        Call(b, "OnGUI");
+                    Call(b, "OnGUI");
                 }
             }
             screen = notes;
