@@ -84,7 +84,7 @@ public class BugAssignGUI
 			/**
 			 * If clicking elsewhere than the open popup menu, close it
 			 */
-			if (! modular_rect[(int)index].Contains(Input.mousePosition)) {
+			if (! modular_rect[(int)index].Contains(Event.current.mousePosition)) {
 			    modular_fields[(int)index] = false;
 			    modular_rect_ok[(int)index] = false;
 			} else {
@@ -300,18 +300,17 @@ public class BugAssignGUI
 	       || a == BugAssignAction.AssignFixResolve);
 
 	bug = b;
-	// A stored responsible that is no longer an enum name throws here; the error is only logged
-	// and later fields, including the comment, keep their previous values.
+	// A stored responsible that is empty or no longer an enum name falls back to the default.
 	try {
 	    if (get_accept_responsible) {
-		if (! String.IsNullOrEmpty(bug.accept_responsible))
+		if (Enum.IsDefined(typeof(ProjectFixer), bug.accept_responsible ?? String.Empty))
 			accept_responsible = (ProjectFixer)Enum.Parse(
 				typeof(ProjectFixer), bug.accept_responsible);
 		else
 		    accept_responsible = BugEditorConfig.config.defaultAcceptResponsible;
 	    }
 	    if (get_fix_responsible) {
-		if (! String.IsNullOrEmpty(bug.fix_responsible))
+		if (Enum.IsDefined(typeof(ProjectFixer), bug.fix_responsible ?? String.Empty))
 			fix_responsible = (ProjectFixer)Enum.Parse(
 			    typeof(ProjectFixer), bug.fix_responsible);
 		else
@@ -324,7 +323,7 @@ public class BugAssignGUI
 		    fix_source = BugEditorConfig.config.defaultFixSource;
 	    }
 	    if (get_resolution_responsible) {
-		if (! String.IsNullOrEmpty(bug.resolution_responsible))
+		if (Enum.IsDefined(typeof(ProjectFixer), bug.resolution_responsible ?? String.Empty))
 			resolution_responsible = (ProjectFixer)Enum.Parse(
 				typeof(ProjectFixer), bug.resolution_responsible);
 		else

@@ -53,7 +53,7 @@ public class BugDetailsGUI
             if (Event.current.type == EventType.MouseDown) {
                 // A click inside the pop-up is consumed so the layout below does not also react to
                 // it; a click anywhere else closes the pop-up.
-                if (modular_rect.Contains (Input.mousePosition))
+                if (modular_rect.Contains (Event.current.mousePosition))
                     Event.current.Use ();
                 else {
                     modular = false;
@@ -269,8 +269,8 @@ public class BugDetailsGUI
 
 
     /// <summary>
-    /// Window callback: picking an entry sets the priority and sends it to the server only when it
-    /// differs, then closes the pop-up either way.
+    /// Window callback: picking an entry sets the priority, updates the overview and sends it to the
+    /// server only when it differs, then closes the pop-up either way.
     /// </summary>
     public void ModularPriorityGUI (int index)
     {
@@ -286,6 +286,8 @@ public class BugDetailsGUI
                 if (priority_old != this.priority)
                     {
                     bug.SetPriority (System.Enum.GetName (typeof (BugPriority), this.priority));
+                    this.parentOverview.UpdatePriority (bug.id, bug.priority);
+                    this.parentOverview.Refresh ();
 
                     var clnt = ServerConnection.EditorConnection ();
                     var stream = clnt.GetStream ();
@@ -317,6 +319,8 @@ public class BugDetailsGUI
                 // Now actually sens update message
                 if (chresp_old != this.contact_responsible) {
                     bug.SetContactResponsible (ProjectDeveloperUtil.GetString (this.contact_responsible));
+                    this.parentOverview.UpdateContactResponsible (bug.id, bug.contact_responsible);
+                    this.parentOverview.Refresh ();
                     var clnt = ServerConnection.EditorConnection ();
                     var stream = clnt.GetStream ();
                     var bw = new System.IO.BinaryWriter (stream);

@@ -221,7 +221,7 @@ using System.Text.RegularExpressions;
       // anywhere else closes the picker.
       if (Event.current.type == EventType.MouseDown) // if event is a click
       {
-        if (modular_rect.Contains(Input.mousePosition))
+        if (modular_rect.Contains(Event.current.mousePosition))
         {
           Event.current.Use();
         }
@@ -592,11 +592,11 @@ using System.Text.RegularExpressions;
       
       // The skin is shared with every other control, so the old wrap setting is put back
       // afterwards.
-      bool oldWordWrap = GUI.skin.textField.wordWrap;
-      GUI.skin.textField.wordWrap = true;
+      bool oldWordWrap = GUI.skin.textArea.wordWrap;
+      GUI.skin.textArea.wordWrap = true;
       GUI.TextArea(rects.desc_rect, "" + bug.description);
       GUI.TextArea(rects.cmt_rect, "" + bug.comment);
-      GUI.skin.textField.wordWrap = oldWordWrap;
+      GUI.skin.textArea.wordWrap = oldWordWrap;
       
       GUI.color = origWithReducedAlpha;
       GUI.enabled = true;

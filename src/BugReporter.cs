@@ -86,13 +86,15 @@ public class BugReporter : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Polls every 0.1 s, giving up silently after about 1000 tries (around 100 s of delay time);
-	/// the window then never opens.
+	/// Polls every 0.1 s, giving up after about 1000 tries (around 100 s of delay time); the window
+	/// then never opens and the callback gets false.
 	/// </summary>
 	public void WaitAndShowBugWindow (string path, int iterations)
 	{
-		if (iterations > 1000)
+		if (iterations > 1000) {
+			StopShowingBugBox (false);
 			return;
+		}
 
 		if (System.IO.File.Exists (path + ".png"))
 			ShowBugWindow (path);

@@ -39,6 +39,7 @@ public class BugSender
 		TextureScale.Bilinear (tex, width, 480);
 
 		byte[] formated = tex.EncodeToPNG ();
+		UnityEngine.Object.Destroy (tex);
 
 		File.WriteAllBytes (imagePath + "small.png", formated);
 

@@ -25,6 +25,19 @@ public class AssignTests : GameTest
         Assert.Equal(new[] { 2 }, Rows());
     }
 
+    [Fact]
+    public void AStoredResponsibleThatIsNoDeveloperFallsBackToTheDefault()
+    {
+        Report("x");
+        Report("y");
+        Seed(2, BugState.New, "Nobody");
+        Run("overview", "click Assign", "type 1 for the first", "click Cancel", "click Assign 2");
+        Assert.Contains("text area 1: ", Screen);
+
+        Run("click Assign");
+        Assert.Equal(("", "Any"), (Stored(2).comment, Stored(2).fix_responsible));
+    }
+
     [Theory]
     [InlineData(BugState.New, "Fix", "AssignFix", BugState.Fixed)]
     [InlineData(BugState.New, "Resolve", "AssignFixResolve", BugState.Resolved)]

@@ -59,6 +59,15 @@ public class ReportTests : GameTest
     }
 
     [Fact]
+    public void AScreenshotThatNeverAppearsClosesTheReport()
+    {
+        Run("report Level1");
+        BugReporter.instance.WaitAndShowBugWindow("no screenshot", 1001);
+
+        Assert.Equal(1, Time.timeScale);
+    }
+
+    [Fact]
     public void BilinearScalingMixesTheNeighbouringPixels()
     {
         Texture2D tex = new Texture2D(2, 2);

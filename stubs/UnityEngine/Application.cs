@@ -1,4 +1,4 @@
-// Stand-in for Unity's application services: paths, screenshot, screen, time, log, input.
+// Stand-in for Unity's application services: paths, screenshot, screen, time, log.
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -52,15 +52,6 @@ namespace UnityEngine
         public static void LogError(object message)
         {
             Console.WriteLine("Error: " + message);
-        }
-    }
-
-    public static class Input
-    {
-        /// <summary>The host's clicks name controls, so the mouse lies outside every rect.</summary>
-        public static Vector3 mousePosition
-        {
-            get { return new Vector3(-1, -1, 0); }
         }
     }
 }

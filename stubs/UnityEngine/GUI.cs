@@ -32,6 +32,9 @@ namespace UnityEngine
         // A click's button text, or a typing's text; the number says which control.
         internal string text;
         internal int number;
+        // The clicks name controls, so the mouse lies outside every rect, but inside the window
+        // whose button the click hits (see GUI.Window).
+        public Vector2 mousePosition = new Vector2(-1, -1);
 
         public void Use()
         {
@@ -140,7 +143,9 @@ namespace UnityEngine
         public static Rect Window(int id, Rect clientRect, WindowFunction func, string text)
         {
             Host.Note("window: " + text);
+            Host.window = clientRect;
             func(id);
+            Host.window = null;
             return clientRect;
         }
 

@@ -14,6 +14,7 @@ namespace UnityEngine
         private static int textControls;
         private static float layoutY;
         internal static Rect lastRect;
+        internal static Rect? window;
         private static List<string> notes = new List<string>();
 
         /// <summary>What the last frame's Repaint pass drew, in drawing order.</summary>
@@ -96,7 +97,10 @@ namespace UnityEngine
             int number = buttonsByText[text] = buttonsByText.GetValueOrDefault(text) + 1;
             Note("button: " + text + state + (GUI.enabled ? string.Empty : " (disabled)"));
             Event e = Event.current;
-            return e.type == EventType.MouseDown && GUI.enabled && e.text == text && e.number == number;
+            bool hit = e.type == EventType.MouseDown && GUI.enabled && e.text == text && e.number == number;
+            if (hit && window is Rect w)
+                e.mousePosition = new Vector2(w.x + w.width / 2, w.y + w.height / 2);
+            return hit;
         }
 
         internal static string Text(string kind, string text)

@@ -28,7 +28,7 @@ namespace UnityEngine
             set { height = value - y; }
         }
 
-        public bool Contains(Vector3 point)
+        public bool Contains(Vector2 point)
         {
             return point.x >= x && point.x < x + width && point.y >= y && point.y < y + height;
         }
@@ -42,18 +42,6 @@ namespace UnityEngine
         {
             this.x = x;
             this.y = y;
-        }
-    }
-
-    public struct Vector3
-    {
-        public float x, y, z;
-
-        public Vector3(float x, float y, float z)
-        {
-            this.x = x;
-            this.y = y;
-            this.z = z;
         }
     }
 
