@@ -73,7 +73,6 @@ namespace UnityEngine
     {
         public GUIStyle label = new GUIStyle();
         public GUIStyle button = new GUIStyle();
-        public GUIStyle textField = new GUIStyle();
         public GUIStyle textArea = new GUIStyle();
     }
 
