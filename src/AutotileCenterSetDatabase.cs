@@ -30,12 +30,10 @@ public class AutotileCenterSetDatabase : IEnumerable<KeyValuePair<int, AutotileC
             if (_smallestKey != int.MaxValue)
                 return _smallestKey;
 
-            int k;
             foreach (var key in keys)
             {
-                k = key;
-                if (k < _smallestKey)
-                    _smallestKey = k;
+                if (key < _smallestKey)
+                    _smallestKey = key;
             }
 
             //if it found a key smaller than what was set, return it
@@ -62,14 +60,12 @@ public class AutotileCenterSetDatabase : IEnumerable<KeyValuePair<int, AutotileC
 
                 _smallestKey = int.MaxValue;
 
-                int index;
                 for (int i = 0, max = values.Count; i < max; i++)
                 {
-                    index = i;
-                    if (keys[index] < _smallestKey)
-                        _smallestKey = keys[index];
+                    if (keys[i] < _smallestKey)
+                        _smallestKey = keys[i];
 
-                    _backingDictionary[keys[index]] = values[index];
+                    _backingDictionary[keys[i]] = values[i];
                 }
             }
 
@@ -78,22 +74,22 @@ public class AutotileCenterSetDatabase : IEnumerable<KeyValuePair<int, AutotileC
         }
     }
 
-    public bool Remove(int index)
+    public bool Remove(int key)
     {
-        _backingDictionary.Remove(index);
+        _backingDictionary.Remove(key);
 
         bool removed = false;
 
         // enumerate yields {index, item} object arrays, hence the casts.
-        foreach (object[] key in Boo.Lang.Builtins.enumerate(keys))
+        foreach (object[] pair in Boo.Lang.Builtins.enumerate(keys))
         {
-            var i = key[0];
-            int k = (int)key[1];
+            int i = (int)pair[0];
+            int k = (int)pair[1];
 
-            if (k == index)
+            if (k == key)
             {
-                keys.RemoveAt((int)i);
-                values.RemoveAt((int)i);
+                keys.RemoveAt(i);
+                values.RemoveAt(i);
                 removed = true;
                 // Stop here: the lists just shrank, and the setter keeps keys unique.
                 break;
@@ -101,16 +97,14 @@ public class AutotileCenterSetDatabase : IEnumerable<KeyValuePair<int, AutotileC
         }
 
         // Rescan only if the smallest key was removed; with no keys left it stays int.MaxValue.
-        if (_smallestKey == index)
+        if (_smallestKey == key)
         {
             _smallestKey = int.MaxValue;
 
-            int i2;
-            for (int x = 0, max2 = values.Count; x < max2; x++)
+            for (int i = 0, max = values.Count; i < max; i++)
             {
-                i2 = x;
-                if (keys[i2] < _smallestKey)
-                    _smallestKey = keys[i2];
+                if (keys[i] < _smallestKey)
+                    _smallestKey = keys[i];
             }
 
         }
@@ -118,31 +112,29 @@ public class AutotileCenterSetDatabase : IEnumerable<KeyValuePair<int, AutotileC
         return removed;
     }
 
-    public AutotileCenterSet this[int index]
+    public AutotileCenterSet this[int key]
     {
         get
         {
-            return backingDictionary[index];
+            return backingDictionary[key];
         }
         set
         {
-            if (index < _smallestKey)
-                _smallestKey = index;
+            if (key < _smallestKey)
+                _smallestKey = key;
 
-            _backingDictionary[index] = value;
+            _backingDictionary[key] = value;
 
-            int i;
             // An existing id is replaced in place so both lists stay aligned.
-            for (int x = 0, max = values.Count; x < max; x++)
+            for (int i = 0, max = values.Count; i < max; i++)
             {
-                i = x;
-                if (keys[i] == index)
+                if (keys[i] == key)
                 {
                     values[i] = value;
                     return;
                 }
             }
-            keys.Add(index);
+            keys.Add(key);
             values.Add(value);
         }
     }

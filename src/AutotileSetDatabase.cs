@@ -36,11 +36,9 @@ public class AutotileSetDatabase : IEnumerable<KeyValuePair<string, AutotileSet>
             {
                 _backingDictionary = new Dictionary<string, AutotileSet>();
 
-                int index;
                 for (int i = 0, max = values.Count; i < max; i++)
                 {
-                    index = i;
-                    _backingDictionary[keys[index]] = values[index];
+                    _backingDictionary[keys[i]] = values[i];
                 }
             }
 
@@ -49,17 +47,15 @@ public class AutotileSetDatabase : IEnumerable<KeyValuePair<string, AutotileSet>
         }
     }
 
-    public bool Remove(string index)
+    public bool Remove(string key)
     {
         // Goes through the property so the dictionary exists before removing from it.
-        backingDictionary.Remove(index);
+        backingDictionary.Remove(key);
 
-        int i;
-        for (int x = 0, max = values.Count; x < max; x++)
+        for (int i = 0, max = values.Count; i < max; i++)
         {
-            i = x;
             // String == compares contents, not references.
-            if (keys[i] == index)
+            if (keys[i] == key)
             {
                 keys.RemoveAt(i);
                 values.RemoveAt(i);
@@ -70,31 +66,29 @@ public class AutotileSetDatabase : IEnumerable<KeyValuePair<string, AutotileSet>
         return false;
     }
 
-    public AutotileSet this[string index]
+    public AutotileSet this[string key]
     {
         get
         {
-            return backingDictionary[index];
+            return backingDictionary[key];
         }
         set
         {
 
             // Writing through the property first ensures the dictionary is built; the lists then
             // receive the same pair.
-            backingDictionary[index] = value;
+            backingDictionary[key] = value;
 
-            int i;
-            for (int x = 0, max = values.Count; x < max; x++)
+            for (int i = 0, max = values.Count; i < max; i++)
             {
-                i = x;
-                if (keys[i] == index)
+                if (keys[i] == key)
                 {
                     values[i] = value;
                     return;
                 }
             }
 
-            keys.Add(index);
+            keys.Add(key);
             values.Add(value);
         }
     }
@@ -126,9 +120,9 @@ public class AutotileSetDatabase : IEnumerable<KeyValuePair<string, AutotileSet>
         return keys[0];
     }
 
-    public bool ContainsKey(string index)
+    public bool ContainsKey(string key)
     {
-        return backingDictionary.ContainsKey(index);
+        return backingDictionary.ContainsKey(key);
     }
 
     public virtual IEnumerator<KeyValuePair<string, AutotileSet>> GetEnumerator()

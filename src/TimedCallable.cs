@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections;
 
 [System.Serializable]
 public class TimedCallable
@@ -24,7 +23,7 @@ public class TimedCallable
 		id = ident;
 		// Registers the id once in the shared list; duplicate ids are not added twice, while id 0
 		// tasks skip registration.
-		if(!((IList)TimeDelayFramework.identifiers).Contains(id)) 
+		if(!TimeDelayFramework.identifiers.Contains(id)) 
 			TimeDelayFramework.identifiers.Add(id);
 	}
 }
