@@ -63,7 +63,7 @@ public class AutotileConnections : IEnumerable<Autotile>
     /// The delegate is not serialized, so only the constructor sets it.
     /// </summary>
     [NonSerialized]
-    public CompilerGenerated.ct autotileGetEnumerator = null;
+    public CompilerGenerated.AutotileEnumeratorCallable autotileGetEnumerator = null;
 
     #endregion
 

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// Callable types, as the Boo compiler names them.
+/// Callable types that the Boo compiler generates.
 /// </summary>
 public static class CompilerGenerated
 {
-    public delegate IEnumerator<Autotile> ct();
+    public delegate IEnumerator<Autotile> AutotileEnumeratorCallable();
 }
