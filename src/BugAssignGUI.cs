@@ -72,7 +72,7 @@ public class BugAssignGUI
 	// Display all open popup menus
 	foreach (FieldIndex index in Enum.GetValues(typeof(FieldIndex))) {
 	    if (modular_fields[(int)index]) {
-		// A popup is drawn only once ResponsidleField has measured its rect during a repaint, so
+		// A popup is drawn only once ResponsibleField has measured its rect during a repaint, so
 		// the first frame after opening shows nothing.
 		if (modular_rect_ok [(int)index]) {
 		    GUI.Window ((int)index,
@@ -117,13 +117,13 @@ public class BugAssignGUI
 	if (get_accept_responsible) {
 	    GUILayout.Label("Accept responsible:");
 	    if (! parentOverview.InEditor()) // Hide if just showing GUI
-		ResponsidleField(accept_responsible.ToString(),
+		ResponsibleField(accept_responsible.ToString(),
 				 (int) FieldIndex.AcceptResponsible);
 	}
 	if (get_fix_responsible) {
 	    GUILayout.Label("Fix responsible:");
 	    if (! parentOverview.InEditor()) // Hide if just showing GUI
-		ResponsidleField(fix_responsible.ToString(),
+		ResponsibleField(fix_responsible.ToString(),
 				 (int) FieldIndex.FixResponsible);
 	}
 	if (get_fix_source) {
@@ -133,7 +133,7 @@ public class BugAssignGUI
 	if (get_resolution_responsible) {
 	    GUILayout.Label("Resolution responsible:");
 	    if (! parentOverview.InEditor()) // Hide if just showing GUI
-		ResponsidleField(resolution_responsible.ToString(),
+		ResponsibleField(resolution_responsible.ToString(),
 				 (int) FieldIndex.ResolutionResponsible);
 	}
         GUILayout.Space(15);
@@ -212,7 +212,7 @@ public class BugAssignGUI
         GUILayout.EndArea();
     }
 
-    public void ResponsidleField(string name, int index) {
+    public void ResponsibleField(string name, int index) {
         TextAnchor originalA = GUI.skin.button.alignment;
         // The button alignment is changed on the shared skin, so it must be restored before
         // returning or every later button would be left-aligned.

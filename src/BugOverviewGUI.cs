@@ -237,20 +237,20 @@ using System.Text.RegularExpressions;
       GUILayout.BeginArea(new Rect(0, 0, Screen.width, Screen.height));
     
     // Tabs
-    int new_currentScene = GUILayout.SelectionGrid(currentTab, new string[] {"All Open", "Unassigned", "Assigned", "Fixed", "Resolved"}, 5);
+    int selectedTab = GUILayout.SelectionGrid(currentTab, new string[] {"All Open", "Unassigned", "Assigned", "Fixed", "Resolved"}, 5);
     
     // Unconditionally refresh this tab if this tab button was pressed,
     // Or if data was not yet initialized
     // Or if we just changed to this tab
-    if (new_currentScene == 0 && RequestRefreshTab(new_currentScene))
+    if (selectedTab == 0 && RequestRefreshTab(selectedTab))
     {	
       RequestBugs("Open-Bugs");
     }
-    else if (new_currentScene == 1 && RequestRefreshTab(new_currentScene))	
+    else if (selectedTab == 1 && RequestRefreshTab(selectedTab))	
     {	
       RequestBugs("Unassigned-Bugs");
     }
-    else if (new_currentScene == 2 && RequestRefreshTab(new_currentScene))	
+    else if (selectedTab == 2 && RequestRefreshTab(selectedTab))	
     {
       // With a developer chosen, only that developer's assigned bugs are fetched. fixer_bugs then
       // filters them again on the client.
@@ -263,11 +263,11 @@ using System.Text.RegularExpressions;
         RequestBugs("Assigned-Bugs");
       }
     }
-    else if (new_currentScene == 3 && RequestRefreshTab(new_currentScene))	
+    else if (selectedTab == 3 && RequestRefreshTab(selectedTab))	
     {	
       RequestBugs("Fixed-Bugs");
     }
-    else if (new_currentScene == 4 && RequestRefreshTab(new_currentScene))	
+    else if (selectedTab == 4 && RequestRefreshTab(selectedTab))	
     {	
       RequestBugs("Resolved-Bugs");
     }
@@ -407,8 +407,8 @@ using System.Text.RegularExpressions;
     if (tab.show_contact)  labels++;
     columns += labels;
     
-    float id_width = 32;
-    float pri_width = 20;
+    float id_width = BugGUIRects.id_rect_width;
+    float pri_width = BugGUIRects.pri_rect_width;
     float nonLabels = id_width + pri_width;
     float totalLabels = parentRect.width - nonLabels;
     float column_width = totalLabels / columns;
@@ -471,7 +471,7 @@ using System.Text.RegularExpressions;
     if (tab.show_fixer_fiter)
     {
       if (_inEditor) return;
-      ResponsidleField(developer.ToString());
+      ResponsibleField(developer.ToString());
     }
   }
   
@@ -560,9 +560,7 @@ using System.Text.RegularExpressions;
       if (!priorityIcons[priorityIndex])
         priorityIcons[priorityIndex] = Resources.Load(priorityIconPaths[priorityIndex], typeof(Texture)) as Texture;
       
-      var priorityIconContent = new GUIContent(string.Empty, priorityIcons[priorityIndex]);
-      
-      return priorityIconContent;
+      return new GUIContent(string.Empty, priorityIcons[priorityIndex]);
     }
   }
   
@@ -583,10 +581,9 @@ using System.Text.RegularExpressions;
     // ID
     {
       Color orig = GUI.color;
-      Color origWithReducedAlpha = new Color(orig.r, orig.g, orig.b, orig.a);
       
       GUI.enabled = false;
-      GUI.color = new Color(origWithReducedAlpha.r, origWithReducedAlpha.g, origWithReducedAlpha.b, 2); // ugly shit hack
+      GUI.color = new Color(orig.r, orig.g, orig.b, 2); // ugly shit hack
       GUI.Label(rects.id_rect, "" + bug.id);
       GUI.Label(rects.pri_rect, this[bug]);
       
@@ -598,7 +595,7 @@ using System.Text.RegularExpressions;
       GUI.TextArea(rects.cmt_rect, "" + bug.comment);
       GUI.skin.textArea.wordWrap = oldWordWrap;
       
-      GUI.color = origWithReducedAlpha;
+      GUI.color = orig;
       GUI.enabled = true;
     }
     
@@ -695,7 +692,7 @@ using System.Text.RegularExpressions;
     GUILayout.EndHorizontal();
   }
   
-  public void ResponsidleField (string name)
+  public void ResponsibleField (string name)
   {
     TextAnchor old = GUI.skin.button.alignment;
     GUI.skin.button.alignment = TextAnchor.MiddleLeft; 
