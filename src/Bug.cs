@@ -202,9 +202,7 @@ public class Bug
 	StringWriter w = new StringWriter();
 	YamlSerializer ys = new YamlSerializer(YamlSerializerModes.DisableAliases);
 	ys.Serialize(w, parent);
-	string str = w.ToString();
-
-	return str;
+	return w.ToString();
     }
 
     public static Bug FromYaml(string source, string version) {
@@ -226,18 +224,18 @@ public class Bug
 		string value = entry.Value.ToString();
 		
 		if (key == "id") {
-		    int tempInt = new int();
+		    int tempInt;
 		    // A missing or unparsable id silently becomes 0 instead of failing.
 		    int.TryParse(value, out tempInt);
 		    parsedBug.id = tempInt;
 		} else if (key == "state") {
-		    int tempInt = new int();
+		    int tempInt;
 		    int.TryParse(value, out tempInt);
 		    // The state is stored as its integer value; a number with no matching BugState is
 		    // still cast without a check.
 		    parsedBug.state = (BugState)tempInt;
 		} else if (key == "time") {
-		    DateTime tempDate = new DateTime();
+		    DateTime tempDate;
 		    // Incoming time must match day/month/year with seconds in the invariant culture;
 		    // anything else leaves DateTime.MinValue.
 		    DateTime.TryParseExact(value, "dd/MM/yyyy HH:mm:ss",  
@@ -266,7 +264,7 @@ public class Bug
 		    parsedBug.settings = value;
 		} else if (key == "saved_game") {
 		    parsedBug.saved_game = value;
-		} else if (entry.Key.ToString() == "attachments") {
+		} else if (key == "attachments") {
 		    // A later attachments key replaces, rather than merges with, earlier ones.
 		    parsedBug.attachments = new List<string>();
 	            foreach (YamlNode node in (entry.Value as YamlSequenceNode)) {

@@ -63,8 +63,8 @@ public class BugAssignGUI
     // End fields for the responsibles
 
     public void OnGUI() {
-	float fontSize = 20;
-	float labelWidth = 10;
+	int fontSize = 20;
+	int labelWidth = 10;
 	int scrollMaxWidth = 0;
 
 	GUILayout.BeginArea(new Rect(0, 0, Screen.width, Screen.height));
@@ -99,11 +99,11 @@ public class BugAssignGUI
 	}
 
 	GUIStyle bugStyle = new GUIStyle(GUI.skin.label);
-	bugStyle.fontSize = (int)fontSize;
+	bugStyle.fontSize = fontSize;
         GUILayout.Label("Bug #" + bug.id, bugStyle);
 	scrollPos = GUILayout.BeginScrollView(scrollPos);
 	GUIStyle textAreaStyle = new GUIStyle(GUI.skin.textArea);
-        textAreaStyle.margin = new RectOffset((int)labelWidth, (int)labelWidth, (int)labelWidth, scrollMaxWidth);
+        textAreaStyle.margin = new RectOffset(labelWidth, labelWidth, labelWidth, scrollMaxWidth);
 	GUI.enabled = false;
 	GUILayout.TextArea(bug.description, textAreaStyle);
 	GUI.enabled = true;

@@ -93,7 +93,7 @@ public class BugAttachmentsGUI
     private int attachmentIndex;
     
     public void OnGUI() {
-	float fontSize = 20;
+	int fontSize = 20;
 	
 	if (attachmentIndex < 0) {
 	    attachmentIndex = 0;
@@ -102,7 +102,7 @@ public class BugAttachmentsGUI
 	}
 
 	GUIStyle bugStyle = new GUIStyle(GUI.skin.label);
-	bugStyle.fontSize = (int)fontSize;
+	bugStyle.fontSize = fontSize;
 
 	if (bug == null) {
 	    GUILayout.Label("Fetching attachments from server", bugStyle);
@@ -131,7 +131,7 @@ public class BugAttachmentsGUI
 	    GUILayout.EndHorizontal();
 	    
 	    scrollPos = GUILayout.BeginScrollView(scrollPos);
-	    Color origCol = new Color(GUI.color.r, GUI.color.g, GUI.color.b, GUI.color.a);
+	    Color origCol = GUI.color;
 	    GUI.enabled = false;
 	    // An alpha above 1 offsets the dimming that disabled controls get, keeping read-only text
 	    // readable.
@@ -168,12 +168,12 @@ public class BugAttachmentsGUI
 	aWriter.Write("Attachments " + b.id);
 	
 	// The reply is expected as one length-prefixed string of YAML.
-	string str = aReader.ReadString();
+	string yaml = aReader.ReadString();
 
-	BugAttachments test = BugAttachments.FromYaml(str);
+	BugAttachments received = BugAttachments.FromYaml(yaml);
 	// Replaces the bug's attachments with the server's list; if the reply has no attachments key
 	// this becomes null.
-	b.attachments = test.attachments;
+	b.attachments = received.attachments;
 	bug = b;
 
 	aWriter.Close();

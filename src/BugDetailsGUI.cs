@@ -26,15 +26,15 @@ public class BugDetailsGUI
 
     public void OnGUI ()
     {
-        float fontSize = 20;
-        float marginSize = 10;
+        int fontSize = 20;
+        int marginSize = 10;
 
         float r = GUI.color.r;
         float g = GUI.color.g;
         float b = GUI.color.b;
 
         GUIStyle style = new GUIStyle (GUI.skin.label);
-        style.fontSize = (int) (fontSize);
+        style.fontSize = fontSize;
 
         // Nothing is drawn until SetBug has run; the style above is built first but then unused.
         if (bug == null)
@@ -82,7 +82,7 @@ public class BugDetailsGUI
 
         // Description field
         style = new GUIStyle (GUI.skin.textArea);
-        style.margin = new RectOffset ((int)marginSize, (int)marginSize, (int)marginSize, 0);
+        style.margin = new RectOffset (marginSize, marginSize, marginSize, 0);
 
         Color color = new Color (r, g, b, GUI.color.a);
         GUI.enabled = false;
@@ -356,13 +356,13 @@ public class BugDetailsGUI
         // An unknown or empty stored priority falls back to Low.
         try {
             this.priority = (BugPriority)System.Enum.Parse (typeof (BugPriority), bug.priority);
-        } catch (System.Exception e) {
+        } catch (System.Exception) {
             this.priority = BugPriority.Low;
         }
         // An unknown stored contact falls back to Any.
         try {
             this.contact_responsible = (ProjectDeveloper)System.Enum.Parse (typeof (ProjectDeveloper), bug.contact_responsible);
-        } catch (System.Exception e) {
+        } catch (System.Exception) {
             this.contact_responsible = ProjectDeveloper.Any;
         }
     }

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Net.Sockets;
 using System.IO;
-using System.Text;
 
 [Serializable]
 public class BugSender
@@ -20,7 +19,7 @@ public class BugSender
         }
         catch (Exception e)
         {
-            Debug.Log(new StringBuilder().Append("Connection failed\n").Append(e).ToString());
+            Debug.Log("Connection failed\n" + e);
             BugReporter.instance.OnConnectionFailed();
             return;
         }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Net.Sockets;
 using System.IO;
-using System.Text;
 
 public static class BugUtility
 {
@@ -34,7 +33,7 @@ public static class BugUtility
 		BinaryWriter bw = new BinaryWriter (n);
 		// The command string carries the id. The fields below must keep this order to match the
 		// server.
-		bw.Write (new StringBuilder ("BugChanges ").Append (bug.id).ToString ());
+		bw.Write ("BugChanges " + bug.id);
 
 		bw.Write ((int)bug.state);
 		bw.Write (bug.comment);
@@ -55,7 +54,7 @@ public static class BugUtility
 		BinaryWriter bw = new BinaryWriter (n);
 		BinaryReader br = new BinaryReader (n);
 
-		bw.Write (new StringBuilder ("Image ").Append (bug.imagePath).ToString ());
+		bw.Write ("Image " + bug.imagePath);
 
 		// Response is a 32-bit length followed by that many PNG bytes. A short stream returns
 		// fewer bytes.

@@ -16,7 +16,7 @@ public class BuildtimeInfo
     /// Fixed stamp kept as a normal class member; the macro below generates its own BuildName
     /// method with the compile time.
     /// </summary>
-    public static string BuildName()  => new System.Text.StringBuilder().Append("2014-09-29 19:22").ToString();
+    public static string BuildName()  => "2014-09-29 19:22";
 }
 
 [System.Serializable]
@@ -47,7 +47,7 @@ public sealed class Build_build_nameMacro : Boo.Lang.Compiler.LexicalInfoPreserv
 		// minute get the same stamp.
 		System.DateTime now = System.DateTime.Now;
 		// Format gives a 16-character stamp, e.g. 9 March 2015 at 07:05 gives "2015-03-09 07:05".
-		string stamp = new System.Text.StringBuilder().Append(now.ToString("yyyy-MM-dd HH:mm")).ToString();
+		string stamp = now.ToString("yyyy-MM-dd HH:mm");
 
 		// static def BuildName() as string: return "$(stamp)"
 		SimpleTypeReference returnType = new SimpleTypeReference(LexicalInfo.Empty);
