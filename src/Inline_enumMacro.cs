@@ -45,7 +45,6 @@ public sealed class Inline_enumMacro : Boo.Lang.Compiler.LexicalInfoPreservingGe
 					+ enumName.Name.Substring(1)) + "s"));
 		Boo.Lang.Compiler.Ast.Field countField = new Boo.Lang.Compiler.Ast.Field(Boo.Lang.Compiler.Ast.LexicalInfo.Empty);
 		countField.Modifiers = Boo.Lang.Compiler.Ast.TypeMemberModifiers.Public | Boo.Lang.Compiler.Ast.TypeMemberModifiers.Static | Boo.Lang.Compiler.Ast.TypeMemberModifiers.Final;
-		countField.Name = "$";
 		// The count is the number of body statements, which is one more than the highest entry
 		// value; an empty body gives zero and no member fields.
 		countField.Initializer = Boo.Lang.Compiler.Ast.Expression.Lift(inline_enum.Body.Statements.Count);
@@ -66,7 +65,6 @@ public sealed class Inline_enumMacro : Boo.Lang.Compiler.LexicalInfoPreservingGe
 			Boo.Lang.Compiler.Ast.ReferenceExpression memberName = new Boo.Lang.Compiler.Ast.ReferenceExpression(Boo.Lang.Runtime.RuntimeServices.Mid(statement.Expression.ToString(), 0, -2));
 			Boo.Lang.Compiler.Ast.Field memberField = new Boo.Lang.Compiler.Ast.Field(Boo.Lang.Compiler.Ast.LexicalInfo.Empty);
 			memberField.Modifiers = Boo.Lang.Compiler.Ast.TypeMemberModifiers.Public | Boo.Lang.Compiler.Ast.TypeMemberModifiers.Static | Boo.Lang.Compiler.Ast.TypeMemberModifiers.Final;
-			memberField.Name = "$";
 			memberField.Initializer = Boo.Lang.Compiler.Ast.Expression.Lift(index);
 			memberField.IsVolatile = false;
 			memberField.Name = Boo.Lang.Compiler.Ast.CodeSerializer.LiftName(memberName);
