@@ -134,7 +134,7 @@ public sealed class Hface_directions_cgxnMacro : LexicalInfoPreservingGeneratorM
                 switch (this._state)
                 {
                     case 0:
-                        if ((macro == null))
+                        if (macro == null)
                         {
                             throw new System.ArgumentNullException("hface_directions_cgxn");
                         }
@@ -145,9 +145,9 @@ public sealed class Hface_directions_cgxnMacro : LexicalInfoPreservingGeneratorM
                         // This always holds, since candidate was just set from a MacroStatement.
                         // The else branch below is kept so that both failure paths report the same
                         // message.
-                        if ((((object)candidate) is MacroStatement))
+                        if (candidate is MacroStatement)
                         {
-                            matchedMacro = ((MacroStatement)(((object)candidate)));
+                            matchedMacro = candidate;
                             // The invocation must be named hface_directions_cgxn and take exactly
                             // one argument, a plain reference. A literal, a call or a member
                             // access such as a.b fails here with the mismatch exception rather
@@ -158,16 +158,16 @@ public sealed class Hface_directions_cgxnMacro : LexicalInfoPreservingGeneratorM
                             {
                                 faceDirection = ((ReferenceExpression)(matchedMacro.Arguments[0]));
                                 downIf = new IfStatement(LexicalInfo.Empty);
-                                downIf.Condition = ((Expression)(downComparison = new BinaryExpression(LexicalInfo.Empty)));
+                                downIf.Condition = downComparison = new BinaryExpression(LexicalInfo.Empty);
                                 downComparison.Operator = BinaryOperatorType.Equality;
                                 // The same faceDirection node is lifted into all three
                                 // comparisons. The argument expression is therefore evaluated once
                                 // per test reached, so up to three times when the value is none of
                                 // the named faces.
-                                downComparison.Left = Boo.Lang.Compiler.Ast.Expression.Lift(((Expression)(faceDirection)));
-                                downComparison.Right = ((Expression)(downMember = new MemberReferenceExpression(LexicalInfo.Empty)));
-                                ((ReferenceExpression)(downMember)).Name = "Down";
-                                downMember.Target = ((Expression)(downTypeReference = new ReferenceExpression(LexicalInfo.Empty)));
+                                downComparison.Left = Boo.Lang.Compiler.Ast.Expression.Lift(faceDirection);
+                                downComparison.Right = downMember = new MemberReferenceExpression(LexicalInfo.Empty);
+                                downMember.Name = "Down";
+                                downMember.Target = downTypeReference = new ReferenceExpression(LexicalInfo.Empty);
                                 downTypeReference.Name = "HorizontalFace";
                                 downIf.TrueBlock = (downBlock = new Block(LexicalInfo.Empty));
                                 // Body statements are taken by position, not by label. Index 0
@@ -178,26 +178,26 @@ public sealed class Hface_directions_cgxnMacro : LexicalInfoPreservingGeneratorM
                                             Boo.Lang.Compiler.Ast.Statement.Lift(Boo.Lang.Compiler.Ast.Statement.Lift(macro.Body.Statements[0]))});
                                 downIf.FalseBlock = (notDownBlock = new Block(LexicalInfo.Empty));
                                 notDownBlock.Statements = StatementCollection.FromArray(new Boo.Lang.Compiler.Ast.Statement[] {
-                                            Boo.Lang.Compiler.Ast.Statement.Lift(((Boo.Lang.Compiler.Ast.Statement)(upIf = new IfStatement(LexicalInfo.Empty))))});
-                                upIf.Condition = ((Expression)(upComparison = new BinaryExpression(LexicalInfo.Empty)));
+                                            Boo.Lang.Compiler.Ast.Statement.Lift(upIf = new IfStatement(LexicalInfo.Empty))});
+                                upIf.Condition = upComparison = new BinaryExpression(LexicalInfo.Empty);
                                 upComparison.Operator = BinaryOperatorType.Equality;
-                                upComparison.Left = Boo.Lang.Compiler.Ast.Expression.Lift(((Expression)(faceDirection)));
-                                upComparison.Right = ((Expression)(upMember = new MemberReferenceExpression(LexicalInfo.Empty)));
-                                ((ReferenceExpression)(upMember)).Name = "Up";
-                                upMember.Target = ((Expression)(upTypeReference = new ReferenceExpression(LexicalInfo.Empty)));
+                                upComparison.Left = Boo.Lang.Compiler.Ast.Expression.Lift(faceDirection);
+                                upComparison.Right = upMember = new MemberReferenceExpression(LexicalInfo.Empty);
+                                upMember.Name = "Up";
+                                upMember.Target = upTypeReference = new ReferenceExpression(LexicalInfo.Empty);
                                 upTypeReference.Name = "HorizontalFace";
                                 upIf.TrueBlock = (upBlock = new Block(LexicalInfo.Empty));
                                 upBlock.Statements = StatementCollection.FromArray(new Boo.Lang.Compiler.Ast.Statement[] {
                                             Boo.Lang.Compiler.Ast.Statement.Lift(Boo.Lang.Compiler.Ast.Statement.Lift(macro.Body.Statements[1]))});
                                 upIf.FalseBlock = (notUpBlock = new Block(LexicalInfo.Empty));
                                 notUpBlock.Statements = StatementCollection.FromArray(new Boo.Lang.Compiler.Ast.Statement[] {
-                                            Boo.Lang.Compiler.Ast.Statement.Lift(((Boo.Lang.Compiler.Ast.Statement)(doubleIf = new IfStatement(LexicalInfo.Empty))))});
-                                doubleIf.Condition = ((Expression)(doubleComparison = new BinaryExpression(LexicalInfo.Empty)));
+                                            Boo.Lang.Compiler.Ast.Statement.Lift(doubleIf = new IfStatement(LexicalInfo.Empty))});
+                                doubleIf.Condition = doubleComparison = new BinaryExpression(LexicalInfo.Empty);
                                 doubleComparison.Operator = BinaryOperatorType.Equality;
-                                doubleComparison.Left = Boo.Lang.Compiler.Ast.Expression.Lift(((Expression)(faceDirection)));
-                                doubleComparison.Right = ((Expression)(doubleMember = new MemberReferenceExpression(LexicalInfo.Empty)));
-                                ((ReferenceExpression)(doubleMember)).Name = "Double";
-                                doubleMember.Target = ((Expression)(doubleTypeReference = new ReferenceExpression(LexicalInfo.Empty)));
+                                doubleComparison.Left = Boo.Lang.Compiler.Ast.Expression.Lift(faceDirection);
+                                doubleComparison.Right = doubleMember = new MemberReferenceExpression(LexicalInfo.Empty);
+                                doubleMember.Name = "Double";
+                                doubleMember.Target = doubleTypeReference = new ReferenceExpression(LexicalInfo.Empty);
                                 doubleTypeReference.Name = "HorizontalFace";
                                 doubleIf.TrueBlock = (doubleBlock = new Block(LexicalInfo.Empty));
                                 doubleBlock.Statements = StatementCollection.FromArray(new Boo.Lang.Compiler.Ast.Statement[] {

@@ -80,7 +80,7 @@ public sealed class Server_reader_and_writerMacro : Boo.Lang.Compiler.LexicalInf
 
 		// The block is spliced in place, not wrapped in try/finally, so if the block throws, the
 		// three Close calls are skipped.
-		yield return Statement.Lift((Statement)server_reader_and_writer.Body);
+		yield return Statement.Lift(server_reader_and_writer.Body);
 
 		// Closes in reverse order of creation, so the client is closed last, after both wrappers
 		// on its stream.

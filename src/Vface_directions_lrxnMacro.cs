@@ -160,7 +160,7 @@ public sealed class Vface_directions_lrxnMacro : LexicalInfoPreservingGeneratorM
                 leftIf = new Boo.Lang.Compiler.Ast.IfStatement(Boo.Lang.Compiler.Ast.LexicalInfo.Empty){
                 Condition = (leftComparison = new Boo.Lang.Compiler.Ast.BinaryExpression(Boo.Lang.Compiler.Ast.LexicalInfo.Empty){
                 Operator = Boo.Lang.Compiler.Ast.BinaryOperatorType.ReferenceEquality,
-                Left = Boo.Lang.Compiler.Ast.Expression.Lift((Boo.Lang.Compiler.Ast.Expression)(faceDirection)),
+                Left = Boo.Lang.Compiler.Ast.Expression.Lift(faceDirection),
                 Right = (leftMemberReference = new Boo.Lang.Compiler.Ast.MemberReferenceExpression(Boo.Lang.Compiler.Ast.LexicalInfo.Empty){
                 Target = (leftTypeReference = new Boo.Lang.Compiler.Ast.ReferenceExpression(Boo.Lang.Compiler.Ast.LexicalInfo.Empty){
                 Name = "VerticalFace",
@@ -172,10 +172,10 @@ public sealed class Vface_directions_lrxnMacro : LexicalInfoPreservingGeneratorM
                 Statements = Boo.Lang.Compiler.Ast.StatementCollection.FromArray(new Boo.Lang.Compiler.Ast.Statement[]{Boo.Lang.Compiler.Ast.Statement.Lift(Boo.Lang.Compiler.Ast.Statement.Lift(macro.Body.Statements[0]))}),
                 }),
                 FalseBlock = (leftElseBlock = new Boo.Lang.Compiler.Ast.Block(Boo.Lang.Compiler.Ast.LexicalInfo.Empty){
-                Statements = Boo.Lang.Compiler.Ast.StatementCollection.FromArray(new Boo.Lang.Compiler.Ast.Statement[]{Boo.Lang.Compiler.Ast.Statement.Lift((Boo.Lang.Compiler.Ast.Statement)(rightIf = new Boo.Lang.Compiler.Ast.IfStatement(Boo.Lang.Compiler.Ast.LexicalInfo.Empty){
+                Statements = Boo.Lang.Compiler.Ast.StatementCollection.FromArray(new Boo.Lang.Compiler.Ast.Statement[]{Boo.Lang.Compiler.Ast.Statement.Lift(rightIf = new Boo.Lang.Compiler.Ast.IfStatement(Boo.Lang.Compiler.Ast.LexicalInfo.Empty){
                 Condition = (rightComparison = new Boo.Lang.Compiler.Ast.BinaryExpression(Boo.Lang.Compiler.Ast.LexicalInfo.Empty){
                 Operator = Boo.Lang.Compiler.Ast.BinaryOperatorType.ReferenceEquality,
-                Left = Boo.Lang.Compiler.Ast.Expression.Lift((Boo.Lang.Compiler.Ast.Expression)(faceDirection)),
+                Left = Boo.Lang.Compiler.Ast.Expression.Lift(faceDirection),
                 Right = (rightMemberReference = new Boo.Lang.Compiler.Ast.MemberReferenceExpression(Boo.Lang.Compiler.Ast.LexicalInfo.Empty){
                 Target = (rightTypeReference = new Boo.Lang.Compiler.Ast.ReferenceExpression(Boo.Lang.Compiler.Ast.LexicalInfo.Empty){
                 Name = "VerticalFace",
@@ -187,10 +187,10 @@ public sealed class Vface_directions_lrxnMacro : LexicalInfoPreservingGeneratorM
                 Statements = Boo.Lang.Compiler.Ast.StatementCollection.FromArray(new Boo.Lang.Compiler.Ast.Statement[]{Boo.Lang.Compiler.Ast.Statement.Lift(Boo.Lang.Compiler.Ast.Statement.Lift(macro.Body.Statements[1]))}),
                 }),
                 FalseBlock = (rightElseBlock = new Boo.Lang.Compiler.Ast.Block(Boo.Lang.Compiler.Ast.LexicalInfo.Empty){
-                Statements = Boo.Lang.Compiler.Ast.StatementCollection.FromArray(new Boo.Lang.Compiler.Ast.Statement[]{Boo.Lang.Compiler.Ast.Statement.Lift((Boo.Lang.Compiler.Ast.Statement)(doubleIf = new Boo.Lang.Compiler.Ast.IfStatement(Boo.Lang.Compiler.Ast.LexicalInfo.Empty){
+                Statements = Boo.Lang.Compiler.Ast.StatementCollection.FromArray(new Boo.Lang.Compiler.Ast.Statement[]{Boo.Lang.Compiler.Ast.Statement.Lift(doubleIf = new Boo.Lang.Compiler.Ast.IfStatement(Boo.Lang.Compiler.Ast.LexicalInfo.Empty){
                 Condition = (doubleComparison = new Boo.Lang.Compiler.Ast.BinaryExpression(Boo.Lang.Compiler.Ast.LexicalInfo.Empty){
                 Operator = Boo.Lang.Compiler.Ast.BinaryOperatorType.ReferenceEquality,
-                Left = Boo.Lang.Compiler.Ast.Expression.Lift((Boo.Lang.Compiler.Ast.Expression)(faceDirection)),
+                Left = Boo.Lang.Compiler.Ast.Expression.Lift(faceDirection),
                 Right = (doubleMemberReference = new Boo.Lang.Compiler.Ast.MemberReferenceExpression(Boo.Lang.Compiler.Ast.LexicalInfo.Empty){
                 Target = (doubleTypeReference = new Boo.Lang.Compiler.Ast.ReferenceExpression(Boo.Lang.Compiler.Ast.LexicalInfo.Empty){
                 Name = "VerticalFace",
@@ -204,9 +204,9 @@ public sealed class Vface_directions_lrxnMacro : LexicalInfoPreservingGeneratorM
                 FalseBlock = (otherBlock = new Boo.Lang.Compiler.Ast.Block(Boo.Lang.Compiler.Ast.LexicalInfo.Empty){
                 Statements = Boo.Lang.Compiler.Ast.StatementCollection.FromArray(new Boo.Lang.Compiler.Ast.Statement[]{Boo.Lang.Compiler.Ast.Statement.Lift(Boo.Lang.Compiler.Ast.Statement.Lift(macro.Body.Statements[3]))}),
                 }),
-                }))}),
+                })}),
                 }),
-                }))}),
+                })}),
                 }),
                 }
                 );
