@@ -1,5 +1,5 @@
-// The game host's part, the start of the in-game jobs: what Unity's player does around the
-// scripts. It reads one command a line from stdin and runs frames of the engine stand-in:
+// The game host's part: what Unity's player does around the scripts. It reads one command a
+// line from stdin and runs frames of the engine stand-in:
 //   report <scene> [attachment...]   overview   click <text> [n]   type <n> <text>
 //   frame [count]   wait <seconds>   screen
 using System;

@@ -1,7 +1,7 @@
-// The Boo compiler host's part, the start of the macro jobs: what the compiler does with each
-// macro. It builds the invocation the parser would make from Boo source, expands it through
-// the macro and prints the generated code; then it expands an invocation that does not match
-// the macro's definition and prints the macro's error.
+// The Boo compiler host's part: what the compiler does with each macro. It builds the
+// invocation the parser would make from Boo source, expands it through the macro and prints
+// the generated code; then it expands an invocation that does not match the macro's definition
+// and prints the macro's error.
 using System;
 using System.Collections.Generic;
 using System.Linq;
