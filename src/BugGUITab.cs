@@ -8,10 +8,7 @@ public class BugGUITab
     private bool _show_state;
     private bool _show_acceptor;
     private bool _show_fixer;
-    /// <summary>
-    /// The fiter spelling is part of the public name below.
-    /// </summary>
-    private bool _show_fixer_fiter;
+    private bool _show_fixer_filter;
     private bool _show_fix_source;
     private bool _show_resolver;
     private bool _show_contact;
@@ -41,9 +38,9 @@ public class BugGUITab
         set { this._show_fixer = value; }
     }
 
-    public bool show_fixer_fiter {
-        get { return this._show_fixer_fiter; }
-        set { this._show_fixer_fiter = value; }
+    public bool show_fixer_filter {
+        get { return this._show_fixer_filter; }
+        set { this._show_fixer_filter = value; }
     }
 
     public bool show_fix_source {

@@ -85,7 +85,7 @@ using System.Text.RegularExpressions;
         name = "Assigned",
         show_acceptor = true,
         show_fixer = true,
-        show_fixer_fiter = true,
+        show_fixer_filter = true,
         show_resolver = true,
         buttons = new BugGUIButton[] {
           new BugGUIButton { name = "Details", action = BugDetails },
@@ -323,10 +323,10 @@ using System.Text.RegularExpressions;
     
     // Encode the data to the stream.
     writer.Write(request);
-    string xhr = reader.ReadString();
+    string reply = reader.ReadString();
     
     XmlSerializer deserializer = new XmlSerializer (typeof(List<string>));
-    StringReader sr = new StringReader(xhr);
+    StringReader sr = new StringReader(reply);
     XmlReaderSettings settings = new XmlReaderSettings();
     // DTDs are prohibited and no resolver is set, so the reply cannot pull in a DTD or external
     // resources while it is parsed.
@@ -334,7 +334,7 @@ using System.Text.RegularExpressions;
     settings.XmlResolver = null;
     XmlReader xr = XmlReader.Create(sr, settings);
     
-    // The whole reply is already held in xhr, so the connection can be closed before
+    // The whole reply is already read into memory, so the connection can be closed before
     // deserializing.
     writer.Close();
     client.Close();
@@ -468,7 +468,7 @@ using System.Text.RegularExpressions;
       Debug.Log("bugGUITabs is " + bugGUITabs.Length + " long, index is " + tab_index);
     
     var tab = bugGUITabs[tab_index];
-    if (tab.show_fixer_fiter)
+    if (tab.show_fixer_filter)
     {
       if (_inEditor) return;
       ResponsibleField(developer.ToString());
